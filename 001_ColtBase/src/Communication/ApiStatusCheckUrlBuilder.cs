@@ -1,0 +1,26 @@
+using System;
+using System.Reflection;
+using Client.Core.Communication;
+using TradePlugin.Proxy.Data;
+
+namespace Colt.Base.Communication
+{
+	internal class ApiStatusCheckUrlBuilder : IApiStatusCheckUrlBuilder
+	{
+		private readonly bool _isHttp;
+		private readonly int _login;
+
+		public ApiStatusCheckUrlBuilder(AccountInfo accountInfo, UrlConfigProvider urlConfigProvider)
+		{
+			_login = accountInfo.Login;
+			_isHttp = ConfigReader.IsHttpConnection(accountInfo.Server, urlConfigProvider.UrlFileData);
+		}
+
+		public string BuildStatusUrl(string url)
+		{
+			var version = Environment.OSVersion.ToString();
+			var currentVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+			return url + (_isHttp ? "/status" : "/signalr/hubs");
+		}
+	}
+}

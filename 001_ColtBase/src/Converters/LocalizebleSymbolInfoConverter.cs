@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Windows.Data;
+using Colt.Base.Data;
+using Colt.Base.Properties;
+using JetBrains.Annotations;
+using TradePlugin.Proxy.Data;
+
+namespace Colt.Base.Converters
+{
+	internal class LocalizebleSymbolInfoConverter : IValueConverter
+	{
+		public static readonly IValueConverter Instance = new LocalizebleSymbolInfoConverter();
+
+		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			var symbolInfoCollection = value as IList<SymbolInfo>;
+			if (symbolInfoCollection == null)
+			{
+				return value;
+			}
+
+			var symbolslocalization = parameter as IDictionary<string, string>;
+			if (symbolslocalization == null)
+			{
+				return value;
+			}
+
+			IList<SymbolInfo> localizebleSymbols = new List<SymbolInfo>();
+			foreach (var symbolInfo in symbolInfoCollection)
+			{
+				string localizedSymbolName;
+				var foundLocalizationForSymbol = symbolslocalization.TryGetValue(symbolInfo.Configuration.Name, out localizedSymbolName);
+				var localizeded = (LocalizedSymbolInfo) symbolInfo;
+				localizeded.LocalizedName = foundLocalizationForSymbol ? localizedSymbolName : symbolInfo.Configuration.Name;
+				localizebleSymbols.Add(localizeded);
+			}
+			return localizebleSymbols;
+		}
+
+		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			return value as SymbolInfo[];
+		}
+	}
+}

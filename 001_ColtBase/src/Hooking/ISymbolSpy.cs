@@ -1,0 +1,9 @@
+using System;
+
+namespace Colt.Base.Hooking
+{
+	public interface ISymbolSpy
+	{
+		event Action<string> SymbolSelected;
+	}
+}
