@@ -18,7 +18,7 @@ namespace GarreLorClient.GUI.Theme2
   using Colt.Base.Extensions;
   using Colt.Base.Properties;
   using MahApps.Metro;
-  using Microsoft.Practices.Unity;
+  using Unity;
   using NLog;
   using TradePlugin.Proxy.Communication;
   using TradePlugin.Proxy.Data;

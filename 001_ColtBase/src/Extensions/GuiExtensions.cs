@@ -14,7 +14,6 @@ using Colt.Base.Prism;
 using Colt.Base.Properties;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
-using Microsoft.Practices.Prism.Mvvm;
 using Shared.Public;
 using Brush = System.Windows.Media.Brush;
 using Brushes = System.Windows.Media.Brushes;
@@ -75,7 +74,7 @@ namespace Colt.Base.Extensions
         /// Runs on the dispatcher thread so it can be called from any thread; falls back to a plain
         /// message box when the main window is not a MetroWindow.
         /// </summary>
-        public static void ShowMessageAsync(string title, string message, MetroDialogSettings settings = null)
+        public static void ShowMessageAsync(this string title, string message, MetroDialogSettings settings = null)
         {
             Action action = () =>
             {
@@ -93,7 +92,7 @@ namespace Colt.Base.Extensions
             Application.Current.Dispatcher.Invoke(action);
         }
 
-        public static void ShowNativeMessage(string title, string message)
+        public static void ShowNativeMessage(this string title, string message)
         {
             Action action = () =>
             {

@@ -12,7 +12,9 @@ using Colt.Base.ViewModels;
 using Colt.Base.Views;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
+using Unity.Lifetime;
 using Shared.Public;
 using Shared.Public.GarreLor.Data;
 using TradePlugin.Proxy.Communication;
@@ -22,23 +24,33 @@ namespace Colt.Base.Extensions
 {
     public static class UnityExtensions
     {
-        public static IUnityContainer CreateContainer(string url)
+        public static IUnityContainer CreateContainer(this string url)
+        {
+            return CreateContainer(container => container.Resolve<ProxyServiceFactory>().CreateService(url));
+        }
+
+        /// <summary>
+        /// Builds the container around the proxy service that createService makes.
+        /// </summary>
+        internal static IUnityContainer CreateContainer(Func<IUnityContainer, IProxyService> createService)
         {
             var container = new UnityContainer();
 
             // Each registration needs its own lifetime manager instance, so a factory is used; all
             // such types become container singletons.
-            Func<LifetimeManager> newLifeTimeInstance = () => new ContainerControlledLifetimeManager();
+            Func<ITypeLifetimeManager> newLifeTimeInstance = () => new ContainerControlledLifetimeManager();
 
-            // data connections
-            container.RegisterType<IProxyClient, ProxyClient>(newLifeTimeInstance());
-            container.RegisterType<IProxyClientExt, ProxyClient>(newLifeTimeInstance());
+            // data connections: the WCF callback object, the models' client and the one App uses are one ProxyClient
+            container.RegisterType<ProxyClient>(newLifeTimeInstance());
+            container.RegisterType<IProxyClient, ProxyClient>();
+            container.RegisterType<IProxyClientExt, ProxyClient>();
             container.RegisterType<ProxyServiceFactory>(newLifeTimeInstance());
             // The proxy service is created and queried for client info during setup, so building
             // the container requires a reachable url.
-            var proxyService = container.Resolve<ProxyServiceFactory>().CreateService(url);
+            var proxyService = createService(container);
             var clientInfo = proxyService.GetClientInfo();
-            container.RegisterType<IClientConnection, RestClientConnection>(newLifeTimeInstance());
+            container.RegisterType<RestClientConnection>(newLifeTimeInstance());
+            container.RegisterType<IClientConnection, RestClientConnection>();
             container.RegisterType<IConfigurationClient<FxClientConfiguration>, FxRestClient>(newLifeTimeInstance());
             container.RegisterType<IConfigurationClient<UpdateInfo>, UpdateRestClient>(newLifeTimeInstance());
             container.RegisterType<IUrlFactory, UrlFactory>(newLifeTimeInstance());
@@ -57,7 +69,7 @@ namespace Colt.Base.Extensions
             // view models
             container.RegisterType<ISettingsViewModel, SettingsViewModel>();
             container.RegisterType<IProgressViewModel, ProgressViewModel>(newLifeTimeInstance());
-            container.RegisterType<IMainWindowViewModel, MainWindowViewModel>(newLifeTimeInstance());
+            container.RegisterType<MainWindowViewModel>(newLifeTimeInstance());
             container.RegisterType<IDialogCoordinator, DialogCoordinator>(newLifeTimeInstance());
             container.RegisterType<IUpdateViewModel, UpdateViewModel>(newLifeTimeInstance());
             container.RegisterType<IUpdateService, UpdateService>(newLifeTimeInstance());
@@ -65,8 +77,8 @@ namespace Colt.Base.Extensions
             container.RegisterType<IEventAggregator, EventAggregator>(newLifeTimeInstance());
             container.RegisterType<RequoteDialog>(newLifeTimeInstance());
 
-            // Repeats the earlier registration; the later one replaces it.
-            container.RegisterType<IMainWindowViewModel, MainWindowViewModel>(newLifeTimeInstance());
+            // The window's view model is the one MainWindowViewModel that ProgressViewModel resolves.
+            container.RegisterType<IMainWindowViewModel, MainWindowViewModel>();
 
             // Registered as instances so types such as SymbolSpy get the already created service
             // and client info.

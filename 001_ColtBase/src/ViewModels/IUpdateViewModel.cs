@@ -2,11 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using Colt.Base.Data;
-using Client.Core.WPF;
-using Client.Core.Progress;
 using NLog;
 using TradePlugin.Proxy;
-using TradePlugin.Proxy.ServiceClient;
 
 namespace Colt.Base.ViewModels
 {

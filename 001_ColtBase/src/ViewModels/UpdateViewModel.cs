@@ -2,7 +2,7 @@ using System.Diagnostics;
 using System.Reflection;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Expression.Interactivity.Core;
-using Microsoft.Practices.Unity;
+using Unity;
 using Colt.Base.Communication;
 using Colt.Base.Extensions;
 using Colt.Base.Prism;

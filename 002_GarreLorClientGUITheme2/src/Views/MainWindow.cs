@@ -15,7 +15,7 @@ namespace GarreLorClient.GUI.Theme2.Views
   using MahApps.Metro.Controls;
   using MahApps.Metro.Controls.Dialogs;
   using Microsoft.Practices.Prism.Events;
-  using Microsoft.Practices.Unity;
+  using Unity;
   using NLog;
   using Shared.Public.GarreLor.Data;
   using Client.Core;
@@ -83,6 +83,7 @@ namespace GarreLorClient.GUI.Theme2.Views
       MinHeight = Height;
       MinWidth = Width;
       UpdateMaxHeight();
+      _viewModel.WindowLoading.Execute(null);
 
       // show connecting message to wait for configuration initialization
       var dialogSettings = new MetroDialogSettings { NegativeButtonText = Translations.Cancel };

@@ -1,0 +1,40 @@
+namespace Colt.Base.Properties {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class TranslationsRetCodes {
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        internal TranslationsRetCodes() {
+        }
+
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("Colt.Base.Properties.TranslationsRetCodes", typeof(TranslationsRetCodes).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+
+        internal static string TradeNotAllowedDescription1 {
+            get {
+                return ResourceManager.GetString("TradeNotAllowedDescription1", resourceCulture);
+            }
+        }
+
+        internal static string TradeNotAllowedDescription2 {
+            get {
+                return ResourceManager.GetString("TradeNotAllowedDescription2", resourceCulture);
+            }
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Colt.Base.Extensions;
+using Colt.Base.ViewModels;
+using TradePlugin.Proxy.Communication;
+using TradePlugin.Proxy.Data;
+using Unity;
+
+namespace GarreLor.Tests
+{
+	/// <summary>
+	/// Stands in for the WCF channel to the terminal's proxy: records what the client sends.
+	/// </summary>
+	class ProxyServiceDouble : IProxyService
+	{
+		public readonly BlockingCollection<FxRequest> Sent = new BlockingCollection<FxRequest>();
+		public ClientInfo ClientInfo = new ClientInfo
+		{
+			AccountInfo = new AccountInfo { Login = 1001, Server = "Demo-Server", Language = "English" },
+			Symbols = new[]
+			{
+				new AmountInfo { Symbol = "EURUSD", Min = 0.01M, Max = 5M, Step = 0.01M, Digits = 2 },
+				new AmountInfo { Symbol = "GBPUSD", Min = 0.1M, Max = 2M, Step = 0.1M, Digits = 2 },
+				new AmountInfo { Symbol = "USDJPY", Min = 0.01M, Max = 5M, Step = 0.01M, Digits = 2 }
+			}
+		};
+
+		public void Register() { }
+		public ClientInfo GetClientInfo() => ClientInfo;
+		public double GetBalance() => 10000;
+		public double GetFreeMargin() => 10000;
+		public bool Heartbeat() => true;
+		public int GetProcessId() => Process.GetCurrentProcess().Id;
+		public void SendFxRequest(FxRequest request) => Sent.Add(request);
+	}
+
+	/// <summary>
+	/// Stands in for the dialogs of ProgressViewModel: confirms as told and records the callbacks.
+	/// </summary>
+	class ProgressViewModelDouble : IProgressViewModel
+	{
+		public bool Confirmed = true;
+		public readonly BlockingCollection<Tuple<FxRequest, BoRequestCallback>> Callbacks = new BlockingCollection<Tuple<FxRequest, BoRequestCallback>>();
+
+		public void ShowProgress(Guid requestGuid, string requestLocalizedString) { }
+		public void Callback(FxRequest request, BoRequestCallback callback) => Callbacks.Add(Tuple.Create(request, callback));
+		public Task<bool> Confirm(string requestLocalizedString) => Task.FromResult(Confirmed);
+	}
+
+	/// <summary>
+	/// The client's container as the program builds it, around the doubles.
+	/// </summary>
+	class Client
+	{
+		public readonly ProxyServiceDouble Proxy = new ProxyServiceDouble();
+		public readonly ProgressViewModelDouble Progress = new ProgressViewModelDouble();
+		public readonly IUnityContainer Container;
+
+		public Client()
+		{
+			Container = UnityExtensions.CreateContainer(container => Proxy);
+			Container.RegisterInstance<IProgressViewModel>(Progress);
+		}
+
+		public T Resolve<T>() => Container.Resolve<T>();
+
+		public static void WaitFor(Func<bool> condition)
+		{
+			var watch = Stopwatch.StartNew();
+			while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(10))
+			{
+				Thread.Sleep(10);
+			}
+			Xunit.Assert.True(condition());
+		}
+	}
+
+	/// <summary>
+	/// A configuration server on loopback that answers each path from a table, and 404 elsewhere.
+	/// </summary>
+	class ConfigurationServer : IDisposable
+	{
+		private readonly HttpListener _listener = new HttpListener();
+		public readonly ConcurrentDictionary<string, string> Answers = new ConcurrentDictionary<string, string>();
+		public readonly string Url;
+
+		public ConfigurationServer()
+		{
+			var port = new Random().Next(20000, 40000);
+			Url = $"http://127.0.0.1:{port}";
+			_listener.Prefixes.Add(Url + "/");
+			_listener.Start();
+			Task.Run(() => Serve());
+		}
+
+		private void Serve()
+		{
+			while (_listener.IsListening)
+			{
+				HttpListenerContext context;
+				try
+				{
+					context = _listener.GetContext();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				string answer;
+				var path = context.Request.Url.AbsolutePath.Trim('/');
+				context.Response.StatusCode = Answers.TryGetValue(path, out answer) ? 200 : 404;
+				var body = Encoding.UTF8.GetBytes(answer ?? "");
+				context.Response.OutputStream.Write(body, 0, body.Length);
+				context.Response.Close();
+			}
+		}
+
+		public void Dispose()
+		{
+			_listener.Close();
+		}
+	}
+}
