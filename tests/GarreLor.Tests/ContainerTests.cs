@@ -12,13 +12,14 @@ namespace GarreLor.Tests
 		[Fact]
 		public void StartJoinsOneProxyClientAndOneConnectionAroundTheProxyService()
 		{
-			var client = new Client();
-
-			var proxyClient = client.Resolve<ProxyClient>();
-			Assert.Same(proxyClient, client.Resolve<IProxyClient>());
-			Assert.Same(proxyClient, client.Resolve<IProxyClientExt>());
-			Assert.Same(client.Resolve<RestClientConnection>(), client.Resolve<IClientConnection>());
-			Assert.Equal(1001, client.Resolve<AccountInfo>().Login);
+			using (var client = new Client())
+			{
+				var proxyClient = client.Resolve<ProxyClient>();
+				Assert.Same(proxyClient, client.Resolve<IProxyClient>());
+				Assert.Same(proxyClient, client.Resolve<IProxyClientExt>());
+				Assert.Same(client.Resolve<RestClientConnection>(), client.Resolve<IClientConnection>());
+				Assert.Equal(1001, client.Resolve<AccountInfo>().Login);
+			}
 		}
 	}
 }

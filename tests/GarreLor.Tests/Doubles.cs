@@ -1,15 +1,23 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Client.Core;
+using Client.Core.Communication;
+using Colt.Base.Communication;
 using Colt.Base.Extensions;
 using Colt.Base.ViewModels;
+using Shared.Public.GarreLor.Data;
 using TradePlugin.Proxy.Communication;
 using TradePlugin.Proxy.Data;
 using Unity;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace GarreLor.Tests
 {
@@ -53,21 +61,59 @@ namespace GarreLor.Tests
 	}
 
 	/// <summary>
-	/// The client's container as the program builds it, around the doubles.
+	/// The client's container as the program builds it, around the doubles, with a configuration server on
+	/// loopback that the URL setting points it at.
 	/// </summary>
-	class Client
+	class Client : IDisposable
 	{
 		public readonly ProxyServiceDouble Proxy = new ProxyServiceDouble();
 		public readonly ProgressViewModelDouble Progress = new ProgressViewModelDouble();
+		public readonly ConfigurationServer Server = new ConfigurationServer();
 		public readonly IUnityContainer Container;
 
-		public Client()
+		public Client(string fxSymbols = "[\"EURUSD\",\"GBPUSD\",\"XAUUSD\"]")
 		{
+			Environment.SetEnvironmentVariable(OverrideUrlsSource.EnvironmentVariable, Server.Url);
+			Server.Answers["status"] = "\"OK\"";
+			Server.Answers["configuration/fx/1001"] = "{\"FxSymbols\":" + fxSymbols + "}";
 			Container = UnityExtensions.CreateContainer(container => Proxy);
 			Container.RegisterInstance<IProgressViewModel>(Progress);
 		}
 
 		public T Resolve<T>() => Container.Resolve<T>();
+
+		/// <summary>
+		/// Starts the configuration connection as App does, and waits for the FX configuration.
+		/// </summary>
+		public void StartConnection()
+		{
+			var fxClient = Resolve<IConfigurationClient<FxClientConfiguration>>();
+			Resolve<IClientConnection>().Start();
+			WaitFor(() => fxClient.ClientConfiguration != null);
+		}
+
+		/// <summary>
+		/// The trading view model with the FX configuration, EURUSD selected, an amount of 1000, a free margin of
+		/// 10000 and a quote at 1.1000/1.1002, 1000 margin and 100000 per lot.
+		/// </summary>
+		public MidlineTradingViewModel Trading(decimal freeMargin = 10000)
+		{
+			var trading = Resolve<MidlineTradingViewModel>();
+			StartConnection();
+			WaitFor(() => trading.Symbols.Any());
+			trading.SelectedSymbol = trading.Symbols.First(s => s.Symbol == "EURUSD");
+			trading.SelectedAmount = 1000;
+			var proxyClient = Resolve<ProxyClient>();
+			proxyClient.UpdateFreeMargin((double)freeMargin);
+			proxyClient.UpdatePrice(new BoQuote { Symbol = "EURUSD", Bid = 1.1000M, Ask = 1.1002M, MarginRequired = 1000, DeltaPerLot = 100000 });
+			return trading;
+		}
+
+		public void Dispose()
+		{
+			Container.Dispose();
+			Server.Dispose();
+		}
 
 		public static void WaitFor(Func<bool> condition)
 		{
@@ -87,6 +133,7 @@ namespace GarreLor.Tests
 	{
 		private readonly HttpListener _listener = new HttpListener();
 		public readonly ConcurrentDictionary<string, string> Answers = new ConcurrentDictionary<string, string>();
+		public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
 		public readonly string Url;
 
 		public ConfigurationServer()
@@ -113,6 +160,7 @@ namespace GarreLor.Tests
 				}
 				string answer;
 				var path = context.Request.Url.AbsolutePath.Trim('/');
+				Requests.Enqueue(path);
 				context.Response.StatusCode = Answers.TryGetValue(path, out answer) ? 200 : 404;
 				var body = Encoding.UTF8.GetBytes(answer ?? "");
 				context.Response.OutputStream.Write(body, 0, body.Length);

@@ -8,8 +8,6 @@ namespace Colt.Base.Properties {
     internal class Resources {
         private static global::System.Resources.ResourceManager resourceMan;
 
-        private static global::System.Globalization.CultureInfo resourceCulture;
-
         internal Resources() {
         }
 
@@ -27,7 +25,7 @@ namespace Colt.Base.Properties {
 
         internal static string Urls {
             get {
-                return ResourceManager.GetString("Urls", resourceCulture);
+                return ResourceManager.GetString("Urls");
             }
         }
     }

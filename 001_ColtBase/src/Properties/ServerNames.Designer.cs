@@ -8,8 +8,6 @@ namespace Colt.Base.Properties {
     internal class ServerNames {
         private static global::System.Resources.ResourceManager resourceMan;
 
-        private static global::System.Globalization.CultureInfo resourceCulture;
-
         internal ServerNames() {
         }
 

@@ -8,8 +8,6 @@ namespace Colt.Base.Properties {
     internal class TranslationsRetCodes {
         private static global::System.Resources.ResourceManager resourceMan;
 
-        private static global::System.Globalization.CultureInfo resourceCulture;
-
         internal TranslationsRetCodes() {
         }
 
@@ -27,13 +25,13 @@ namespace Colt.Base.Properties {
 
         internal static string TradeNotAllowedDescription1 {
             get {
-                return ResourceManager.GetString("TradeNotAllowedDescription1", resourceCulture);
+                return ResourceManager.GetString("TradeNotAllowedDescription1");
             }
         }
 
         internal static string TradeNotAllowedDescription2 {
             get {
-                return ResourceManager.GetString("TradeNotAllowedDescription2", resourceCulture);
+                return ResourceManager.GetString("TradeNotAllowedDescription2");
             }
         }
     }
