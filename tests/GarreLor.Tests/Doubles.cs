@@ -159,7 +159,7 @@ namespace GarreLor.Tests
 					return;
 				}
 				string answer;
-				var path = context.Request.Url.AbsolutePath.Trim('/');
+				var path = context.Request.Url.AbsolutePath.Substring(1);
 				Requests.Enqueue(path);
 				context.Response.StatusCode = Answers.TryGetValue(path, out answer) ? 200 : 404;
 				var body = Encoding.UTF8.GetBytes(answer ?? "");
