@@ -144,18 +144,19 @@ namespace MahApps.Metro.Controls.Dialogs
 			{
 				var dialog = CreateDialog(title, message);
 				var buttons = (Panel)((Panel)dialog.Content).Children[1];
-				AddButton(buttons, settings.AffirmativeButtonText, () => result.TrySetResult(MessageDialogResult.Affirmative));
+				Action<string, MessageDialogResult> addButton = (text, value) => AddButton(buttons, text, () =>
+				{
+					result.TrySetResult(value);
+					window.HideMetroDialogAsync(dialog);
+				});
+				addButton(settings.AffirmativeButtonText, MessageDialogResult.Affirmative);
 				if (style == MessageDialogStyle.AffirmativeAndNegative)
 				{
-					AddButton(buttons, settings.NegativeButtonText, () => result.TrySetResult(MessageDialogResult.Negative));
+					addButton(settings.NegativeButtonText, MessageDialogResult.Negative);
 				}
 				dialog.Hidden += () => result.TrySetResult(style == MessageDialogStyle.Affirmative
 					? MessageDialogResult.Affirmative
 					: MessageDialogResult.Negative);
-				foreach (var button in buttons.Children.OfType<Button>())
-				{
-					button.Click += (sender, args) => window.HideMetroDialogAsync(dialog);
-				}
 				window.ShowMetroDialogAsync(dialog);
 			});
 			return result.Task;
