@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Threading;
 using Client.Core.Communication;
@@ -14,12 +15,15 @@ using TradePlugin.Proxy.Data;
 
 namespace Hosts
 {
+	/// <summary>
+	/// AmountInfo is a data contract, so the JSON reader takes only its data members.
+	/// </summary>
 	public class HostSymbol : AmountInfo
 	{
-		public decimal Bid { get; set; }
-		public decimal Ask { get; set; }
-		public decimal MarginRequired { get; set; }
-		public decimal DeltaPerLot { get; set; }
+		[DataMember] public decimal Bid { get; set; }
+		[DataMember] public decimal Ask { get; set; }
+		[DataMember] public decimal MarginRequired { get; set; }
+		[DataMember] public decimal DeltaPerLot { get; set; }
 	}
 
 	public class HostClient

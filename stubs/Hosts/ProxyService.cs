@@ -12,12 +12,18 @@ using TradePlugin.Proxy.Data;
 namespace Hosts
 {
 	/// <summary>
-	/// Sends moving quotes to the client that registered, and answers each request with a ticket, a requote when the
-	/// price has moved past the deviation, or an error for an unknown symbol or lots outside the symbol's limits.
+	/// Sends moving quotes to the client that registered, and answers each request after the execution time with a
+	/// ticket, a requote when the price has moved past the deviation, or an error for an unknown symbol or lots outside
+	/// the symbol's limits.
 	/// </summary>
 	[ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
 	public class ProxyService : IProxyService, IDisposable
 	{
+		/// <summary>
+		/// How long the terminal's trade server takes to execute a request before it answers.
+		/// </summary>
+		private static readonly TimeSpan ExecutionTime = TimeSpan.FromMilliseconds(500);
+
 		private readonly HostData _data;
 		private readonly Random _random = new Random();
 		private readonly Timer _timer;
@@ -64,7 +70,7 @@ namespace Hosts
 		{
 			var callback = Answer(request);
 			var client = _client;
-			Task.Run(() => client.RequestCallback(callback));
+			Task.Delay(ExecutionTime).ContinueWith(t => client.RequestCallback(callback));
 		}
 
 		private BoRequestCallback Answer(FxRequest request)
