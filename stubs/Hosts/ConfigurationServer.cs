@@ -12,13 +12,20 @@ namespace Hosts
 	/// </summary>
 	public class ConfigurationServer : IDisposable
 	{
-		private readonly HostData _data;
+		private readonly Func<string, string> _answer;
 		private readonly HttpListener _listener = new HttpListener();
 
-		public ConfigurationServer(HostData data)
+		public ConfigurationServer(HostData data) : this($"http://127.0.0.1:{data.Port}", path => Answer(data, path))
 		{
-			_data = data;
-			Url = $"http://127.0.0.1:{data.Port}";
+		}
+
+		/// <summary>
+		/// Answers each path, without its leading '/', with the JSON that the function gives; 404 where it gives null.
+		/// </summary>
+		public ConfigurationServer(string url, Func<string, string> answer)
+		{
+			_answer = answer;
+			Url = url;
 			_listener.Prefixes.Add(Url + "/");
 			_listener.Start();
 			Task.Run(() => Serve());
@@ -39,7 +46,7 @@ namespace Hosts
 				{
 					return;
 				}
-				var answer = Answer(context.Request.Url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries));
+				var answer = _answer(context.Request.Url.AbsolutePath.Substring(1));
 				context.Response.StatusCode = answer == null ? 404 : 200;
 				context.Response.ContentType = "application/json";
 				var body = Encoding.UTF8.GetBytes(answer ?? "");
@@ -48,14 +55,15 @@ namespace Hosts
 			}
 		}
 
-		private string Answer(string[] path)
+		private static string Answer(HostData data, string relativePath)
 		{
+			var path = relativePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
 			if (path.Length == 1 && path[0] == "status")
 			{
 				return "\"OK\"";
 			}
 			HostClient client;
-			if (path.Length != 3 || !_data.Clients.TryGetValue(path[2], out client))
+			if (path.Length != 3 || !data.Clients.TryGetValue(path[2], out client))
 			{
 				return null;
 			}

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Linq;
-using System.Net;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Client.Core;
@@ -127,50 +125,29 @@ namespace GarreLor.Tests
 	}
 
 	/// <summary>
-	/// A configuration server on loopback that answers each path from a table, and 404 elsewhere.
+	/// A configuration server on loopback, the stand-in's, that answers each path from a table, and 404 elsewhere.
 	/// </summary>
 	class ConfigurationServer : IDisposable
 	{
-		private readonly HttpListener _listener = new HttpListener();
+		private readonly Hosts.ConfigurationServer _server;
 		public readonly ConcurrentDictionary<string, string> Answers = new ConcurrentDictionary<string, string>();
 		public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
-		public readonly string Url;
 
 		public ConfigurationServer()
 		{
-			var port = new Random().Next(20000, 40000);
-			Url = $"http://127.0.0.1:{port}";
-			_listener.Prefixes.Add(Url + "/");
-			_listener.Start();
-			Task.Run(() => Serve());
+			_server = new Hosts.ConfigurationServer($"http://127.0.0.1:{new Random().Next(20000, 40000)}", path =>
+			{
+				string answer;
+				Requests.Enqueue(path);
+				return Answers.TryGetValue(path, out answer) ? answer : null;
+			});
 		}
 
-		private void Serve()
-		{
-			while (_listener.IsListening)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = _listener.GetContext();
-				}
-				catch (Exception)
-				{
-					return;
-				}
-				string answer;
-				var path = context.Request.Url.AbsolutePath.Substring(1);
-				Requests.Enqueue(path);
-				context.Response.StatusCode = Answers.TryGetValue(path, out answer) ? 200 : 404;
-				var body = Encoding.UTF8.GetBytes(answer ?? "");
-				context.Response.OutputStream.Write(body, 0, body.Length);
-				context.Response.Close();
-			}
-		}
+		public string Url => _server.Url;
 
 		public void Dispose()
 		{
-			_listener.Close();
+			_server.Dispose();
 		}
 	}
 }
