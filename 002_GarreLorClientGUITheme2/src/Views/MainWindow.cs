@@ -120,9 +120,9 @@ namespace GarreLorClient.GUI.Theme2.Views
 
     private void UpdateMaxHeight()
     {
-      // Keeps the bottom edge inside the work area. For example, a height of 1040 and a Top of 200
-      // give a MaxHeight of 840.
-      MaxHeight = SystemParameters.WorkArea.Height - Top;
+      // Keeps the bottom edge inside the work area. For example, a work area bottom of 1040 and a
+      // Top of 200 give a MaxHeight of 840; below the work area it is 0, and MinHeight holds.
+      MaxHeight = Math.Max(0, SystemParameters.WorkArea.Bottom - Top);
     }
 
     private void ResizeClick(object sender, RoutedEventArgs e)
