@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Colt.Base.Communication;
 using TradePlugin.Proxy.Data;
 using Xunit;
@@ -17,6 +18,10 @@ namespace GarreLor.Tests
 				Assert.Equal(2550M, trading.AmountMax);
 				Assert.Equal(1.23M, trading.FindClosestMinimumOfLots(1234.5M, 1000));
 				Assert.Equal(0.01M, trading.FindClosestMinimumOfLots(5, 1000));
+				trading.SelectedSymbol.Step = 0;
+				var lots = Task.Run(() => trading.FindClosestMinimumOfLots(1234.5M, 1000));
+				Assert.True(lots.Wait(5000));
+				Assert.Equal(0.01M, lots.Result);
 				Assert.True(trading.IsTradeAvailable);
 				Assert.Equal(0.01M, trading.FindClosestMinimumOfLots(1000, 0));
 				Assert.False(trading.IsTradeAvailable);

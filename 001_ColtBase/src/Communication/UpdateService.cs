@@ -158,6 +158,7 @@ namespace Colt.Base.Communication
 			finally
 			{
 				_webClient?.Dispose();
+				_webClient = null;
 			}
 			
 			return result;
@@ -178,6 +179,7 @@ namespace Colt.Base.Communication
 					string updaterArguments = $"/silent /dir=\"{installDirFullName}\"";
 					Logger.Info($"Update installer started with arguments: {updaterArguments}");
 					Process.Start(_updateFileInfo.FullName, updaterArguments);
+					return true;
 				}
 			}
 			catch (Exception e)
@@ -185,7 +187,7 @@ namespace Colt.Base.Communication
 				Logger.Error(e);
 			}
 
-			return true;
+			return false;
 		}
 	}
 }

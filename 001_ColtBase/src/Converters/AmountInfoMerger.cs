@@ -31,11 +31,15 @@ namespace Colt.Base.Converters
 				: info.Max, info.Max);
 			for (var value = info.Min; value <= maxAmount; value += info.Step)
 			{
-				if (value < interval.AmountRange.Min)
+				if (value >= interval.AmountRange.Min)
 				{
-					continue;
+					amounts.Add(value);
 				}
-				amounts.Add(value);
+				// A step that is not above zero never reaches the maximum: the minimum stands alone.
+				if (info.Step <= decimal.Zero)
+				{
+					break;
+				}
 			}
 			if (!amounts.Any())
 			{

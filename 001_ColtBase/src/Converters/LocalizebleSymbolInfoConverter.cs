@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Data;
 using Colt.Base.Data;
 using Colt.Base.Properties;
@@ -32,7 +33,7 @@ namespace Colt.Base.Converters
 			{
 				string localizedSymbolName;
 				var foundLocalizationForSymbol = symbolslocalization.TryGetValue(symbolInfo.Configuration.Name, out localizedSymbolName);
-				var localizeded = (LocalizedSymbolInfo) symbolInfo;
+				var localizeded = symbolInfo as LocalizedSymbolInfo ?? new LocalizedSymbolInfo(symbolInfo);
 				localizeded.LocalizedName = foundLocalizationForSymbol ? localizedSymbolName : symbolInfo.Configuration.Name;
 				localizebleSymbols.Add(localizeded);
 			}
@@ -41,7 +42,7 @@ namespace Colt.Base.Converters
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{
-			return value as SymbolInfo[];
+			return (value as IEnumerable<SymbolInfo>)?.ToArray();
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace Colt.Base.Extensions
         public static string ToStringLocalized(object en)
         {
             string localizedString;
-            if (Translations.TryGetValue(en, out localizedString))
+            if (en != null && Translations.TryGetValue(en, out localizedString))
             {
                 return localizedString;
             }

@@ -512,8 +512,9 @@ namespace Colt.Base.ViewModels
 			}
 			var min = SelectedSymbol.Min;
 			// This counts steps one by one from Min, e.g. Min 0.01, Step 0.01, margin 1000 and
-			// total 50 give 0.05. The result is never below Min, even when Min does not fit.
-			while ((min + SelectedSymbol.Step)*marginPerLot <= totalMargin)
+			// total 50 give 0.05. The result is never below Min, even when Min does not fit, and
+			// a step that is not above zero gives Min alone.
+			while (SelectedSymbol.Step > decimal.Zero && (min + SelectedSymbol.Step)*marginPerLot <= totalMargin)
 			{
 				min += SelectedSymbol.Step;
 			}

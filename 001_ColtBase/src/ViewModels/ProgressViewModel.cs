@@ -47,7 +47,7 @@ namespace Colt.Base.ViewModels
         };
         private readonly CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         private readonly Task _isCancelledChecker;
-        private Pair<Guid, ProgressDialogController> _dialogController;
+        private Pair<Guid, Task<ProgressDialogController>> _dialogController;
         private MetroWindow _mainWindow;
 
         public ProgressViewModel(ISettingsModel settingsModel, IDialogCoordinator dialogCoordinator, 
@@ -70,8 +70,8 @@ namespace Colt.Base.ViewModels
             if (dialogController != null && dialogController.First == callback.Guid)
             {
                 _dialogController = null;
-                // This blocks the calling thread until the dialog has closed.
-                dialogController.Second.CloseAsync().Wait();
+                // This blocks the calling thread until the dialog has shown and closed again.
+                dialogController.Second.Result.CloseAsync().Wait();
                 if (!callback.IsError)
                 {
                     Translations.TradeOpened.ShowMessageAsync(requestLocalizedString + " (#" + callback.Ticket + ")",
@@ -144,14 +144,12 @@ namespace Colt.Base.ViewModels
             // controller.
             if (_settingsModel.Settings.OneClickEnabled)
                 return;
-            Action action = () =>
-            {
+            Func<Task<ProgressDialogController>> action = () =>
 				DialogManager.ShowProgressAsync(MainWindow, Translations.InProgress, requestLocalizedString,
-						true, ProgressDialogSettings)
-					.ContinueWith(
-						t => _dialogController = Pair.Make(requestGuid, t.Result));
-            };
-            MainWindow.Dispatcher.BeginInvoke(action);
+						true, ProgressDialogSettings);
+            // The dialog is stored before the request is sent, so a callback that comes before it
+            // has shown still finds it, and closes it once it is there.
+            _dialogController = Pair.Make(requestGuid, MainWindow.Dispatcher.InvokeAsync(action).Task.Unwrap());
         }
 
         private void CheckCancelled()
@@ -164,7 +162,8 @@ namespace Colt.Base.ViewModels
                     // This polls the dialog's cancel flag every millisecond.
                     Thread.Sleep(1);
                     cacheledContext.ThrowIfCancellationRequested();
-                    var controller = _dialogController?.Second;
+                    var shown = _dialogController?.Second;
+                    var controller = shown?.Status == TaskStatus.RanToCompletion ? shown.Result : null;
                     if (controller?.IsCanceled == true)
                     {
                         _dialogController = null;
