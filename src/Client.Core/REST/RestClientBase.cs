@@ -29,10 +29,10 @@ namespace Client.Core.REST
 			var configuration = JsonConvert.DeserializeObject<T>(webClient.DownloadString(baseUrl + "/" + _path));
 			ClientConfiguration = configuration;
 			ConfigurationUpdated(configuration);
-			HandleConfgiuration(configuration);
+			HandleConfiguration(configuration);
 		}
 
-		protected virtual void HandleConfgiuration(T clientConfiguration)
+		protected virtual void HandleConfiguration(T clientConfiguration)
 		{
 		}
 	}

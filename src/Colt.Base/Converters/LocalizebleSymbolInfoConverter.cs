@@ -22,22 +22,22 @@ namespace Colt.Base.Converters
 				return value;
 			}
 
-			var symbolslocalization = parameter as IDictionary<string, string>;
-			if (symbolslocalization == null)
+			var symbolsLocalization = parameter as IDictionary<string, string>;
+			if (symbolsLocalization == null)
 			{
 				return value;
 			}
 
-			IList<SymbolInfo> localizebleSymbols = new List<SymbolInfo>();
+			IList<SymbolInfo> localizedSymbols = new List<SymbolInfo>();
 			foreach (var symbolInfo in symbolInfoCollection)
 			{
 				string localizedSymbolName;
-				var foundLocalizationForSymbol = symbolslocalization.TryGetValue(symbolInfo.Configuration.Name, out localizedSymbolName);
-				var localizeded = symbolInfo as LocalizedSymbolInfo ?? new LocalizedSymbolInfo(symbolInfo);
-				localizeded.LocalizedName = foundLocalizationForSymbol ? localizedSymbolName : symbolInfo.Configuration.Name;
-				localizebleSymbols.Add(localizeded);
+				var foundLocalizationForSymbol = symbolsLocalization.TryGetValue(symbolInfo.Configuration.Name, out localizedSymbolName);
+				var localizedSymbol = symbolInfo as LocalizedSymbolInfo ?? new LocalizedSymbolInfo(symbolInfo);
+				localizedSymbol.LocalizedName = foundLocalizationForSymbol ? localizedSymbolName : symbolInfo.Configuration.Name;
+				localizedSymbols.Add(localizedSymbol);
 			}
-			return localizebleSymbols;
+			return localizedSymbols;
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -37,12 +37,12 @@ namespace Colt.Base.Extensions
                 System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
         }
 
-        public static bool AddValueChangedHandler(this DependencyProperty dependencyProperty, object obj, EventHandler handler)
+        public static bool AddValueChangedHandler(this DependencyProperty dependencyProperty, object component, EventHandler handler)
         {
-            var ddescriptor = DependencyPropertyDescriptor.FromProperty(dependencyProperty, obj.GetType());
-            if (ddescriptor != null)
+            var descriptor = DependencyPropertyDescriptor.FromProperty(dependencyProperty, component.GetType());
+            if (descriptor != null)
             {
-                ddescriptor.AddValueChanged(obj, handler);
+                descriptor.AddValueChanged(component, handler);
                 return true;
             }
             return false;
@@ -55,7 +55,7 @@ namespace Colt.Base.Extensions
         /// </summary>
         public static decimal FindClosest(this SortedSet<decimal> set, decimal value)
         {
-            var last = (decimal) 0;
+            var last = decimal.Zero;
             foreach (var v in set)
             {
                 if (value > v)
@@ -119,13 +119,13 @@ namespace Colt.Base.Extensions
             }
         }
 
-        public static void ShowDefaultMessageAsync(this IDialogCoordinator dialogCoordinator, object obj, string title,
+        public static void ShowDefaultMessageAsync(this IDialogCoordinator dialogCoordinator, object context, string title,
             string message, MetroDialogSettings settings = null)
         {
             settings = settings ?? DefaultMetroDialogSettings;
             Application.Current.Dispatcher.Invoke(() =>
             {
-                dialogCoordinator.ShowMessageAsync(obj, title, message, settings: settings);
+                dialogCoordinator.ShowMessageAsync(context, title, message, settings: settings);
             });
         }
 

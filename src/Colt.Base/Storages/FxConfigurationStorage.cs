@@ -10,7 +10,7 @@ namespace Colt.Base.Storages
 	{
 		public event System.Action ConfigurationUpdated = () => { };
 
-		private List<AmountInfo> _fxSAmountInfos = new List<AmountInfo>();
+		private List<AmountInfo> _fxAmountInfos = new List<AmountInfo>();
 
 		public FxConfigurationStorage(IConfigurationClient<FxClientConfiguration> configurationClient, ClientInfo clientInfo)
 			: base(clientInfo)
@@ -24,7 +24,7 @@ namespace Colt.Base.Storages
 			// A null configuration keeps the previous symbol list but still raises
 			// ConfigurationUpdated. If ClientInfo.Symbols is null, the list becomes null.
 			if (clientConfiguration != null)
-				_fxSAmountInfos = ClientInfo.Symbols?.Where(p => clientConfiguration.FxSymbols.Any(i => p.Symbol.Equals(i))).ToList();
+				_fxAmountInfos = ClientInfo.Symbols?.Where(p => clientConfiguration.FxSymbols.Any(i => p.Symbol.Equals(i))).ToList();
 
 			ConfigurationUpdated();
 		}
@@ -34,7 +34,7 @@ namespace Colt.Base.Storages
 		/// </summary>
 		public List<AmountInfo> GetFxSymbols()
 		{
-			return _fxSAmountInfos;
+			return _fxAmountInfos;
 		}
 	}
 }

@@ -44,8 +44,7 @@ namespace Colt.Base.ViewModels
             get {
                 // Uses a localized display name when the resource has one, and the raw server name
                 // otherwise.
-                var serverName = ServerNames.ResourceManager.GetString(_serverName) ?? _serverName;
-                return $"{serverName}";
+                return ServerNames.ResourceManager.GetString(_serverName) ?? _serverName;
             }
         }
 
@@ -121,7 +120,7 @@ namespace Colt.Base.ViewModels
         /// Only the Terminal mode depends on foreground state, but recomputing for every mode gives
         /// the same result.
         /// </summary>
-        private void ForegroundTrackerOnIsForegroundChanged(bool b)
+        private void ForegroundTrackerOnIsForegroundChanged(bool isForeground)
         {
             IsTopmost = GetTopmostValue();
         }
@@ -157,14 +156,14 @@ namespace Colt.Base.ViewModels
                 return _closingCommand ??
                        (_closingCommand =
                         new DelegateCommand(() => {
-                        }, CanExecuteMethod));
+                        }, CanClose));
             }
         }
 
         /// <summary>
         /// Closing is blocked while an update has been requested.
         /// </summary>
-        private bool CanExecuteMethod()
+        private bool CanClose()
         {
             return !UpdateViewModel.UpdateRequested;
         }

@@ -38,7 +38,7 @@ namespace Colt.Base.ViewModels
 		};
 		private AmountInfo _selectedSymbol;
 		private IEnumerable<AmountInfo> _symbols;
-		private BoQuote _currentquote;
+		private BoQuote _currentQuote;
 		private decimal _currentAskPrice;
 		private decimal _currentBidPrice;
 		private decimal _selectedAmount;
@@ -171,14 +171,14 @@ namespace Colt.Base.ViewModels
 
 		public BoQuote CurrentQuote
 		{
-			get { return _currentquote; }
+			get { return _currentQuote; }
 			set
 			{
 				// value must not be null because its prices are copied before the quote itself is
 				// stored.
 				CurrentAskPrice = value.Ask;
 				CurrentBidPrice = value.Bid;
-				SetProperty(ref _currentquote, value);
+				SetProperty(ref _currentQuote, value);
 				CheckTradeAvailability();
 			}
 		}
@@ -232,15 +232,15 @@ namespace Colt.Base.ViewModels
 			_progressViewModel = progressViewModel;
 			_newOrderModel = newOrderModel;
 			_forexModel = forexModel;
-			_newOrderModel.FxCallback += _newOrderModel_FxCallback;
+			_newOrderModel.FxCallback += NewOrderModelOnFxCallback;
 			_symbolSpy.SymbolSelected += SymbolSpyOnSymbolSelected;
 			_fxConfigurationStorage.ConfigurationUpdated += UpdateFxConfiguration;
-			_forexModel.QuotesUpdated += _forexModel_QuotesUpdated;
-			// Free margin arrives as an object and is converted to decimal. Any change in it can
+			_forexModel.QuotesUpdated += ForexModelOnQuotesUpdated;
+			// Free margin arrives as a double and is converted to decimal. Any change in it can
 			// enable or disable trading.
-			_forexModel.FreeMarginUpdated += obj =>
+			_forexModel.FreeMarginUpdated += freeMargin =>
 			{
-				FreeMargin = System.Convert.ToDecimal(obj);
+				FreeMargin = System.Convert.ToDecimal(freeMargin);
 				CheckTradeAvailability();
 			};
 			BidCommand = new DelegateCommand(() => SendForexRequest(ForexAction.Bid));
@@ -270,7 +270,7 @@ namespace Colt.Base.ViewModels
 			};
 		}
 
-		private void _newOrderModel_FxCallback(FxRequest request, BoRequestCallback callback)
+		private void NewOrderModelOnFxCallback(FxRequest request, BoRequestCallback callback)
 		{
 			var requestLocalizedString = request?.ToStringLocalized();
 			// Only errors are shown here. On success and on failure IsProcessing is cleared so the
@@ -290,13 +290,13 @@ namespace Colt.Base.ViewModels
 			IsProcessing = false;
 		}
 
-		private void _forexModel_QuotesUpdated(BoQuote obj)
+		private void ForexModelOnQuotesUpdated(BoQuote quote)
 		{
 			// Quotes for other symbols are ignored. With no symbol selected the comparison is null
 			// against the quote symbol.
-			if (SelectedSymbol?.Symbol == obj.Symbol)
+			if (SelectedSymbol?.Symbol == quote.Symbol)
 			{
-				CurrentQuote = obj;
+				CurrentQuote = quote;
 				ResetAmountLimits();
 			}
 		}

@@ -154,14 +154,14 @@ namespace Colt.Base.ViewModels
 
         private void CheckCancelled()
         {
-            var cacheledContext = _cancellationTokenSource.Token;
+            var cancellationToken = _cancellationTokenSource.Token;
             try
             {
-                while (!cacheledContext.IsCancellationRequested)
+                while (!cancellationToken.IsCancellationRequested)
                 {
                     // This polls the dialog's cancel flag every millisecond.
                     Thread.Sleep(1);
-                    cacheledContext.ThrowIfCancellationRequested();
+                    cancellationToken.ThrowIfCancellationRequested();
                     var shown = _dialogController?.Second;
                     var controller = shown?.Status == TaskStatus.RanToCompletion ? shown.Result : null;
                     if (controller?.IsCanceled == true)

@@ -44,7 +44,7 @@ namespace Colt.Base.ViewModels
 			// model as its context.
 			_updateDialog = new UpdateDialog(this, eventAggregator);
 
-			_updateService.VersionUpdated += _updateService_VersionUpdated;
+			_updateService.VersionUpdated += UpdateServiceOnVersionUpdated;
 			// Version depends on UpdateAvailable, so it is announced once the service is wired up.
 			OnPropertyChanged("Version");
 		}
@@ -72,7 +72,7 @@ namespace Colt.Base.ViewModels
 		/// All version-derived properties are refreshed together, including Version, whose text
 		/// switches from the assembly version to the update prompt.
 		/// </summary>
-		private void _updateService_VersionUpdated(Version obj)
+		private void UpdateServiceOnVersionUpdated(Version version)
 		{
 			OnPropertyChanged("UpdateVersion");
 			OnPropertyChanged("CurrentVersion");

@@ -45,9 +45,9 @@ namespace Colt.Base.Views
         private readonly ISettingsViewModel _viewModel;
         private readonly IEventAggregator _eventAggregator;
 
-        public SettingsControl(ISettingsViewModel vm, IEventAggregator eventAggregator)
+        public SettingsControl(ISettingsViewModel viewModel, IEventAggregator eventAggregator)
         {
-            _viewModel = vm;
+            _viewModel = viewModel;
             _eventAggregator = eventAggregator;
             Save = new ActionCommand(OnSave);
             Cancel = new ActionCommand(OnCancel);

@@ -12,7 +12,7 @@ namespace Colt.Base.Communication.Rest
 
 		}
 
-		protected override void HandleConfgiuration(UpdateInfo clientConfiguration)
+		protected override void HandleConfiguration(UpdateInfo clientConfiguration)
 		{
 			Connection.UpdatePeriod(100000);
 		}

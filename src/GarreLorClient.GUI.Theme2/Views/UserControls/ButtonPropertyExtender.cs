@@ -14,9 +14,9 @@ namespace GarreLorClient.GUI.Theme2.Views.UserControls
       new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsMeasure |
           FrameworkPropertyMetadataOptions.AffectsArrange));
 
-    public static void SetPriceText(UIElement element, object o)
+    public static void SetPriceText(UIElement element, object value)
     {
-      element.SetValue(PriceTextProperty, o);
+      element.SetValue(PriceTextProperty, value);
     }
 
     public static string GetPriceText(UIElement element)
