@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using Client.Core.Communication;
 using TradePlugin.Proxy.Data;
 
@@ -18,8 +16,6 @@ namespace Colt.Base.Communication
 
 		public string BuildStatusUrl(string url)
 		{
-			var version = Environment.OSVersion.ToString();
-			var currentVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 			return url + (_isHttp ? "/status" : "/signalr/hubs");
 		}
 	}

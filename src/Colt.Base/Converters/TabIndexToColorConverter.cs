@@ -14,12 +14,6 @@ namespace Colt.Base.Converters
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			var tabItem = value as TabItem;
-			if (tabItem != null)
-			{
-				var itemsControl = ItemsControl.ItemsControlFromItemContainer(tabItem);
-				var index = itemsControl.ItemContainerGenerator.IndexFromContainer(tabItem);
-			}
-
 			return new SolidColorBrush((Color)GetColor(tabItem?.Header?.ToString()));
 		}
 

@@ -120,7 +120,7 @@ namespace Colt.Base.Hooking
             var result = ((GCHandle)param).Target as ChildWindows;
             if (result != null)
             {
-                if (result.FullTree || (IntPtr)WinApi.GetParent(handle) == result.ParentHandle)
+                if (result.FullTree || WinApi.GetParent(handle) == result.ParentHandle)
                 {
                     result.Children.Add(handle);
                 }
